@@ -80,7 +80,7 @@ public class FBShareManager : MonoBehaviour
     {
         if (!FB.IsLoggedIn)
         {
-            FB.LogInWithReadPermissions(readPerms, AuthCallback);
+            FB.LogInWithReadPermissions(readPerms, ReadAuthCallback);
         }
     }
     void ReadAuthCallback(ILoginResult result)

@@ -1,5 +1,6 @@
 using System;
 using UnityEngine;
+using UnityEngine.iOS;
 
 /// <summary>
 /// Single instance kept across scenes; a later copy destroys its own GameObject in Awake.
@@ -29,16 +30,22 @@ public class NotificationManager : MonoBehaviour
 
     void RegisterForiOSNotifications()
     {
+        NotificationServices.RegisterForNotifications(NotificationType.Alert | NotificationType.Badge | NotificationType.Sound);
     }
 
     // Use this for initialization
     void Start()
     {
+        RegisterForiOSNotifications();
     }
 
 
     public void ScheduleiOSNotification(System.DateTime datetime, string body)
     {
+        LocalNotification notification = new LocalNotification();
+        notification.fireDate = datetime;
+        notification.alertBody = body;
+        NotificationServices.ScheduleLocalNotification(notification);
     }
 
 }

@@ -92,6 +92,8 @@ namespace WellaZo
                 Destroy(gameObject);
             else
                 Instance = this;
+            // The state is set from the stored values before any Start reads it.
+            CheckState();
         }
 
         private void Start()

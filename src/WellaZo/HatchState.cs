@@ -1,0 +1,9 @@
+namespace WellaZo
+{
+    public enum HatchState
+    {
+        Idle,
+        Hatching,
+        Completed
+    }
+}
