@@ -242,7 +242,7 @@ namespace UnityEngine.UI
 {
     public class Text : Component
     {
-        public string text;
+        public string text = string.Empty;
     }
 
     public class Button : Component
