@@ -319,7 +319,7 @@ namespace WellaZo
                 // The integer Range excludes its max, so indices run from 2 to Length - 1 and
                 // indices 0 and 1 are never drawn. At least one hatchable character must exist at
                 // index 2 or above, or the loop never ends.
-                randomID = (int)Mathf.RoundToInt(UnityEngine.Random.Range(2, CharacterManager.Instance.characters.Length));
+                randomID = Mathf.RoundToInt(UnityEngine.Random.Range(2, CharacterManager.Instance.characters.Length));
                 isHatchableCharacter = !CharacterManager.Instance.characters[randomID].GetComponent<Character>().notHatchable;
             }
             while (!isHatchableCharacter);
@@ -390,7 +390,7 @@ namespace WellaZo
             var value = PlayerPrefs.GetString(EGG_HATCHING_IS_HATCHING_KEY, string.Empty);
             if (!string.IsNullOrEmpty(value))
             {
-                return true ? value == true.ToString() : false;
+                return value == true.ToString();
             }
             return false;
         }
