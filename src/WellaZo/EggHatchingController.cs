@@ -144,10 +144,10 @@ namespace WellaZo
             CheckState();
             // The time can be negative once it has passed, but then CanHatchNow already yields
             // Completed, so the countdown only ever shows positive values.
-            var currentDateTime = Instance.TimeUntilHatch;
-            int hours = currentDateTime.Hours;
-            int mins = currentDateTime.Minutes;
-            int seconds = currentDateTime.Seconds;
+            var timeUntilHatch = Instance.TimeUntilHatch;
+            int hours = timeUntilHatch.Hours;
+            int mins = timeUntilHatch.Minutes;
+            int seconds = timeUntilHatch.Seconds;
 
             if (hatchState == HatchState.Idle)
             {
@@ -230,7 +230,7 @@ namespace WellaZo
             AdDisplayer.Instance.ShowRewardedAdToEarnCoins();
         }
 
-        private void OnCompleteAdsToSpeedUpCB(ChartboostSDK.CBLocation loc, int arg0)
+        private void OnCompleteAdsToSpeedUpCB(ChartboostSDK.CBLocation loc, int reward)
         {
             ChartboostSDK.Chartboost.didCompleteRewardedVideo -= OnCompleteAdsToSpeedUpCB;
             speedUpAdsGrp.SetActive(false);
