@@ -89,7 +89,7 @@ public static class IglooScene
         Add<NotificationManager>("notifications");
 
         water = Add<MeshFilter>("water");
-        water.mesh = new Mesh { vertices = Enumerable.Range(0, 9).Select(i => new Vector3(i % 3, 0, i / 3)).ToArray(), normals = new Vector3[9] };
+        water.mesh = new Mesh { vertices = Enumerable.Range(0, 9).Select(i => new Vector3(i % 3, 0, i / 3)).ToArray() };
         water.gameObject.AddComponent<FacetWater>();
         plane = Add<PlaneRotate>("plane").transform;
         shark = Add<ShakeRotation>("shark");

@@ -36,8 +36,6 @@ public class FacetWater : MonoBehaviour
         //頂点の座標を配列として取得
         Vector3[] vertices = mesh.vertices;
 
-        Vector3[] normals = mesh.normals;
-
         int i = 0;
 
         // The y value is replaced, not offset, and randomTimes must hold an entry for every

@@ -229,7 +229,7 @@ namespace UnityEngine
 
     public class Mesh : Object
     {
-        public Vector3[] vertices, normals;
+        public Vector3[] vertices;
     }
 
     public class MeshFilter : Component
